@@ -5,7 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Windows.Forms;
-using Minerex.Financial.Core.Logging.Catagories;
+using static Minerex.Financial.Core.Logging.Common.Catagories;
 using Minerex.Financial.TraLogViewer.Entities;
 
 namespace Minerex.Financial.Core.Logging.Common

@@ -1,0 +1,39 @@
+using System;
+using System.Collections;
+using Minerex.Financial.Core.Logging.Common;
+
+namespace Minerex.Financial.Core.Logging.Example
+{
+	/// <summary>
+	/// Writes each line of standard input to a rolling log file, then adds the log file to the
+	/// options history and prints the history.
+	/// </summary>
+	class Program
+	{
+		static int Main(string[] args)
+		{
+			if(args.Length != 1)
+			{
+				Console.Error.WriteLine("usage: LogExample.exe LOGFILE < lines");
+				return 1;
+			}
+
+			RollingFile logFile = new RollingFile(args[0], 1024, 3);
+			string line;
+			while((line = Console.ReadLine()) != null)
+			{
+				Utility.WriteInfo(line, logFile);
+			}
+			logFile.Close();
+
+			Options options = Options.GetInstance();
+			options.AddToHistoryList(new ArrayList(new string[] { args[0] }));
+			options.Save();
+			foreach(string file in options.Select.FileHistory)
+			{
+				Console.WriteLine(file);
+			}
+			return 0;
+		}
+	}
+}

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Threading;
+using Minerex.Financial.Core.Logging.Common;
+using Xunit;
+
+public class RollingFileTests
+{
+	static string NewLogPath()
+	{
+		return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "sub", "trace.log");
+	}
+
+	[Fact]
+	public void RollsBySizeKeepingOldFilesInRotation()
+	{
+		string log = NewLogPath();
+		RollingFile file = new RollingFile(log, 10, 3);
+		for(int i = 0; i < 5; i++)
+		{
+			file.WriteLine("line" + i);
+			Thread.Sleep(20);
+		}
+		file.Close();
+
+		// line0..line4 each fill a file: 0,1,2 go to .0/.1/.2.old, line3 overwrites .0.old
+		Assert.Equal("line4", File.ReadAllText(log).Trim());
+		Assert.Equal("line3", File.ReadAllText(log + ".0.old").Trim());
+		Assert.Equal("line1", File.ReadAllText(log + ".1.old").Trim());
+		Assert.Equal("line2", File.ReadAllText(log + ".2.old").Trim());
+		Assert.False(File.Exists(log + ".3.old"));
+		Assert.Equal(log + ".0.old", file.OldFilePath);
+		Assert.Equal(DateTime.MaxValue, file.NextRollTime);
+	}
+
+	[Fact]
+	public void SecondRunKeepsEarlierLogAndCarriesRotationOn()
+	{
+		string log = NewLogPath();
+		RollingFile first = new RollingFile(log, 10, 3);
+		first.WriteLine("line-a");
+		first.WriteLine("line-b");
+		first.Close();
+		Thread.Sleep(20);
+
+		RollingFile second = new RollingFile(log, 1000, 3);
+		second.WriteLine("line-c");
+		second.Close();
+
+		Assert.Equal("line-a", File.ReadAllText(log + ".0.old").Trim());
+		Assert.Equal("line-b", File.ReadAllText(log + ".1.old").Trim());
+		Assert.Equal("line-c", File.ReadAllText(log).Trim());
+		Assert.Equal(1, second.CurrentRollNum);
+	}
+
+	[Fact]
+	public void RollsByTime()
+	{
+		string log = NewLogPath();
+		DateTime before = DateTime.Now;
+		RollingFile file = new RollingFile(log, 1000, 2, TimeSpan.FromMilliseconds(300));
+		Assert.InRange(file.NextRollTime, before.AddMilliseconds(300), DateTime.Now.AddMilliseconds(300));
+		DateTime firstRoll = file.NextRollTime;
+		file.WriteLine("early");
+		Thread.Sleep(450);
+		file.WriteLine("late");
+		file.Close();
+
+		Assert.Equal("early", File.ReadAllText(log + ".0.old").Trim());
+		Assert.Equal("late", File.ReadAllText(log).Trim());
+		Assert.Equal(firstRoll.AddMilliseconds(300), file.NextRollTime);
+
+		// A closed file is not reopened by the timer
+		Thread.Sleep(400);
+		Assert.False(File.Exists(log + ".1.old"));
+		Assert.Equal("late", File.ReadAllText(log).Trim());
+	}
+}
