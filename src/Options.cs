@@ -122,7 +122,7 @@ namespace Minerex.Financial.Core.Logging.Common
 		{
 			try 
 			{
-				FileStream fs = new FileStream(customizedOptionsPath, FileMode.OpenOrCreate);
+				FileStream fs = new FileStream(customizedOptionsPath, FileMode.Create);
 				SoapFormatter formatter = new SoapFormatter();
 				formatter.Serialize(fs, _optionsMomento);
 				fs.Close();
@@ -245,6 +245,7 @@ namespace Minerex.Financial.Core.Logging.Common
 			set 
 			{ 
 				this.Select.UseGMT = value; 
+				Dirty = true;
 			}
 		}
 
@@ -255,13 +256,14 @@ namespace Minerex.Financial.Core.Logging.Common
 			set 
 			{ 
 				this.Select.UseTempDB = value; 
+				Dirty = true;
 			}
 		}
 
 		public bool AutoRunQuery 
 		{
 			get { return this.Select.AutoRunQuery; }
-			set { this.Select.AutoRunQuery = value; }
+			set { this.Select.AutoRunQuery = value; Dirty = true; }
 		}
 
 		public bool KeepLogList 
@@ -270,6 +272,7 @@ namespace Minerex.Financial.Core.Logging.Common
 			set 
 			{ 
 				this.Select.KeepLogList = value;
+				Dirty = true;
 				if(!this.Select.KeepLogList)
 				{
 					this.Select.FileHistory.Clear();
@@ -286,7 +289,7 @@ namespace Minerex.Financial.Core.Logging.Common
 		public String DBFileName 
 		{
 			get { return this.Select.DBFileName; }
-			set { this.Select.DBFileName = value; }
+			set { this.Select.DBFileName = value; Dirty = true; }
 		}
 
 		public int LogListMaximum 
@@ -296,6 +299,7 @@ namespace Minerex.Financial.Core.Logging.Common
 			{ 
 				this.Select.LogListMaximum = value > 9 ? 9 : value; 
 				this.Select.LogListMaximum = this.Select.LogListMaximum < 1 ? 1 : this.Select.LogListMaximum;
+				Dirty = true;
 				if(this.Select.FileHistory.Count > this.Select.LogListMaximum)
 				{
 					String[] allfiles = new String[this.Select.FileHistory.Count];
@@ -335,6 +339,7 @@ namespace Minerex.Financial.Core.Logging.Common
 						this.Select.FileHistory.Dequeue();
 					this.Select.FileHistory.Enqueue(file);
 					ObjectChanged = true;
+					Dirty = true;
 				}
 			}
 

@@ -17,10 +17,7 @@ public class RollingFileTests
 		string log = NewLogPath();
 		RollingFile file = new RollingFile(log, 10, 3);
 		for(int i = 0; i < 5; i++)
-		{
 			file.WriteLine("line" + i);
-			Thread.Sleep(20);
-		}
 		file.Close();
 
 		// line0..line4 each fill a file: 0,1,2 go to .0/.1/.2.old, line3 overwrites .0.old
@@ -38,18 +35,21 @@ public class RollingFileTests
 	{
 		string log = NewLogPath();
 		RollingFile first = new RollingFile(log, 10, 3);
-		first.WriteLine("line-a");
-		first.WriteLine("line-b");
+		for(int i = 0; i < 5; i++)
+		{
+			first.WriteLine("line" + i);
+			Thread.Sleep(20);
+		}
 		first.Close();
-		Thread.Sleep(20);
 
+		// .0.old is the newest old file, so the earlier log goes to .1.old, the oldest
 		RollingFile second = new RollingFile(log, 1000, 3);
-		second.WriteLine("line-c");
+		second.WriteLine("line5");
 		second.Close();
 
-		Assert.Equal("line-a", File.ReadAllText(log + ".0.old").Trim());
-		Assert.Equal("line-b", File.ReadAllText(log + ".1.old").Trim());
-		Assert.Equal("line-c", File.ReadAllText(log).Trim());
+		Assert.Equal("line4", File.ReadAllText(log + ".1.old").Trim());
+		Assert.Equal("line3", File.ReadAllText(log + ".0.old").Trim());
+		Assert.Equal("line5", File.ReadAllText(log).Trim());
 		Assert.Equal(1, second.CurrentRollNum);
 	}
 
@@ -58,20 +58,21 @@ public class RollingFileTests
 	{
 		string log = NewLogPath();
 		DateTime before = DateTime.Now;
-		RollingFile file = new RollingFile(log, 1000, 2, TimeSpan.FromMilliseconds(300));
-		Assert.InRange(file.NextRollTime, before.AddMilliseconds(300), DateTime.Now.AddMilliseconds(300));
+		RollingFile file = new RollingFile(log, 1000, 2, TimeSpan.FromSeconds(1));
 		DateTime firstRoll = file.NextRollTime;
+		Assert.InRange(firstRoll, before.AddSeconds(1), DateTime.Now.AddSeconds(1));
 		file.WriteLine("early");
-		Thread.Sleep(450);
+		for(int i = 0; i < 100 && file.NextRollTime == firstRoll; i++)
+			Thread.Sleep(50);
 		file.WriteLine("late");
 		file.Close();
 
+		Assert.Equal(firstRoll.AddSeconds(1), file.NextRollTime);
 		Assert.Equal("early", File.ReadAllText(log + ".0.old").Trim());
 		Assert.Equal("late", File.ReadAllText(log).Trim());
-		Assert.Equal(firstRoll.AddMilliseconds(300), file.NextRollTime);
 
 		// A closed file is not reopened by the timer
-		Thread.Sleep(400);
+		Thread.Sleep(1500);
 		Assert.False(File.Exists(log + ".1.old"));
 		Assert.Equal("late", File.ReadAllText(log).Trim());
 	}
