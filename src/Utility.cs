@@ -63,6 +63,8 @@ namespace Minerex.Financial.Core.Logging.Common
 					{
 						sbAscii.Append(c.ToString());
 					}
+					else
+						sbAscii.Append(".");
 				}
 				else
 					sbAscii.Append(".");
