@@ -3,9 +3,10 @@
  * Built into libKernel32.so, where Mono finds it for [DllImport("Kernel32")].
  * It holds SetConsoleCtrlHandler only. Console control events come from signals: SIGINT is
  * CTRL_C_EVENT (0), SIGHUP CTRL_CLOSE_EVENT (2) and SIGTERM CTRL_SHUTDOWN_EVENT (6).
- * The signal handler only writes the signal to a pipe; a thread of this library reads it and
- * calls the registered handlers, the last registered first, until one returns nonzero. When
- * none does, the signal gets the action it had before, so the process ends as without handlers.
+ * The signal handler only writes the signal to a pipe; a thread of this library reads it and,
+ * on a thread of its own that then ends, calls the registered handlers, the last registered
+ * first, until one returns nonzero. When none does, the signal gets the action it had before,
+ * so the process ends as it would have without handlers.
  * Mono's console replaces the SIGINT action when it starts reading a terminal; the thread puts
  * its own action back, keeping Mono's as the one before.
  */

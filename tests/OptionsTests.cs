@@ -74,8 +74,6 @@ public class OptionsTests
 	public void LogListMaximumKeepsOneToNineAndCutsHistory()
 	{
 		Options options = Reset();
-		options.KeepLogList = false;
-		Assert.Equal(0, options.Select.FileHistory.Count);
 		options.KeepLogList = true;
 		options.LogListMaximum = 9;
 		options.AddToHistoryList(Paths("/a", "/b", "/c", "/d", "/e"));
@@ -86,7 +84,9 @@ public class OptionsTests
 		Assert.Equal(9, options.LogListMaximum);
 		options.LogListMaximum = 0;
 		Assert.Equal(1, options.LogListMaximum);
-		Assert.Equal(1, options.Select.FileHistory.Count);
+		Assert.Single(options.Select.FileHistory);
+		options.KeepLogList = false;
+		Assert.Empty(options.Select.FileHistory);
 	}
 
 	[Fact]
