@@ -212,7 +212,6 @@ namespace Minerex.Financial.Core.Logging.Common
 					FileInfo ds = new FileInfo(_logFilePath);
 					if(!Directory.Exists(ds.Directory.ToString()))
 						Directory.CreateDirectory(ds.Directory.ToString());
-					_isInitializing = false;
 				}
 				if(_isInitialized && !_isDisposed)
 					Close();
@@ -220,6 +219,7 @@ namespace Minerex.Financial.Core.Logging.Common
 				_logStreamWriter = new StreamWriter(_logFileStream);
 				_isInitialized = true;
 				_isDisposed = false;
+				_isInitializing = false;
 			}
 			catch(Exception ex)
 			{

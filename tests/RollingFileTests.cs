@@ -54,6 +54,14 @@ public class RollingFileTests
 	}
 
 	[Fact]
+	public void FailureToOpenWhileInitializingThrows()
+	{
+		string log = NewLogPath();
+		Directory.CreateDirectory(log);
+		Assert.Throws<ApplicationException>(() => new RollingFile(log, 1000, 2));
+	}
+
+	[Fact]
 	public void RollsByTime()
 	{
 		string log = NewLogPath();
