@@ -126,14 +126,12 @@ namespace Minerex.Financial.Core.Logging.Common
 				SoapFormatter formatter = new SoapFormatter();
 				formatter.Serialize(fs, _optionsMomento);
 				fs.Close();
+				Dirty = false;
 			} 
 			catch (Exception e) 
 			{
 				Console.WriteLine("{0} Exception caught.", e);
 			}
-
-
-			Dirty = false;
 		}
 
 		#endregion
@@ -311,7 +309,7 @@ namespace Minerex.Financial.Core.Logging.Common
 					this.Select.FileHistory = new Queue(this.Select.LogListMaximum);
 					for(i = 0; i < this.Select.LogListMaximum; i++)
 					{
-						this.Select.FileHistory.Enqueue(allfiles[i]);
+						this.Select.FileHistory.Enqueue(allfiles[allfiles.Length - this.Select.LogListMaximum + i]);
 					}
 				}
 			}

@@ -215,7 +215,7 @@ namespace Minerex.Financial.Core.Logging.Common
 				}
 				if(_isInitialized && !_isDisposed)
 					Close();
-				_logFileStream = new FileStream(_logFilePath, FileMode.Create, FileAccess.Write, FileShare.Read);
+				_logFileStream = new FileStream(_logFilePath, FileMode.Append, FileAccess.Write, FileShare.Read);
 				_logStreamWriter = new StreamWriter(_logFileStream);
 				_isInitialized = true;
 				_isDisposed = false;

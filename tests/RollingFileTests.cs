@@ -54,6 +54,20 @@ public class RollingFileTests
 	}
 
 	[Fact]
+	public void FailedRollKeepsTheLogsLines()
+	{
+		string log = NewLogPath();
+		RollingFile file = new RollingFile(log, 10, 2);
+		file.WriteLine("line0");
+		// A directory in the place of the next old file makes the roll fail
+		Directory.CreateDirectory(log + ".0.old");
+		file.WriteLine("line1");
+		file.Close();
+
+		Assert.Equal(new[] { "line0", "line1" }, File.ReadAllLines(log));
+	}
+
+	[Fact]
 	public void FailureToOpenWhileInitializingThrows()
 	{
 		string log = NewLogPath();
