@@ -304,7 +304,7 @@ namespace Minerex.Financial.Core.Logging.Common
 					int i = 0;
 					foreach(string file in this.Select.FileHistory)
 					{
-						allfiles[i++] = (string)file;
+						allfiles[i++] = file;
 					}
 					this.Select.FileHistory = new Queue(this.Select.LogListMaximum);
 					for(i = 0; i < this.Select.LogListMaximum; i++)

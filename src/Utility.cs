@@ -61,7 +61,7 @@ namespace Minerex.Financial.Core.Logging.Common
 
 					if (Char.IsLetterOrDigit(c))
 					{
-						sbAscii.Append(c.ToString());
+						sbAscii.Append(c);
 					}
 					else
 						sbAscii.Append(".");
